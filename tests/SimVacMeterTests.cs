@@ -1,5 +1,4 @@
 using Microsoft.Extensions.DependencyInjection;
-using Plugin.Component.SimVacMeter;
 using Plugin.Component.SimVacMeter.Parts;
 using SDM.Equipment.Parts;
 using SDM.Plugin.SDK;
@@ -17,12 +16,11 @@ public class SimVacMeterTests
         public void Info(string message) => Lines.Add(message);
     }
 
-    /// <summary>像宿主一样绑定部件：AI 读数为 null 即不可用。</summary>
-    private static T Bound<T>(double? reading, params string[] parameters) where T : PartBase, new()
+    /// <summary>像宿主一样把部件的 Signal 绑到仿真 AI 端点（读数为 null 即不可用）。</summary>
+    private static T Bound<T>(SimAiEndpoint endpoint, params string[] parameters) where T : PartBase, new()
     {
         var part = new T();
-        part.Bind("G1", parameters,
-            new Dictionary<string, Port> { ["Signal"] = new Port<Ai>(new SimAiEndpoint { Reading = reading }) });
+        part.Bind("G1", parameters, new Dictionary<string, Port> { ["Signal"] = new Port<Ai>(endpoint) });
         return part;
     }
 
@@ -51,13 +49,13 @@ public class SimVacMeterTests
     [InlineData(0.2, 0.0, "offset=-1")]
     public void Linear_gauge_converts_reading(double reading, double expected, params string[] parameters)
     {
-        Assert.Equal(expected, Bound<VacGaugePart>(reading, parameters).Pressure.Pascal, 9);
+        Assert.Equal(expected, Bound<VacGaugePart>(new() { Reading = reading }, parameters).Pressure.Pascal, 9);
     }
 
     [Fact]
     public void Linear_gauge_with_unavailable_AI_gives_zero_and_Raw_throws()
     {
-        var part = Bound<VacGaugePart>(null, "scale=2.5");
+        var part = Bound<VacGaugePart>(new() { Reading = null }, "scale=2.5");
         Assert.Equal(0.0, part.Pressure.Pascal);
         Assert.Throws<InvalidOperationException>(() => part.Raw);
     }
@@ -70,16 +68,14 @@ public class SimVacMeterTests
     [InlineData(400.0, 0.0)]
     public void Log10_gauge_converts_reading(double? reading, double expected)
     {
-        Assert.Equal(expected, Bound<Log10VacGaugePart>(reading).Pressure.Pascal, 9);
+        Assert.Equal(expected, Bound<Log10VacGaugePart>(new() { Reading = reading }).Pressure.Pascal, 9);
     }
 
     [Fact]
     public void Variables_read_live_values_and_fall_back_when_AI_unavailable()
     {
         var endpoint = new SimAiEndpoint { Reading = 4.0 };
-        var part = new VacGaugePart();
-        part.Bind("G1", ["scale=2.5", "offset=-1"], new Dictionary<string, Port> { ["Signal"] = new Port<Ai>(endpoint) });
-        var variables = part.Variables;
+        var variables = Bound<VacGaugePart>(endpoint, "scale=2.5", "offset=-1").Variables;
         string Read() => string.Join(",", variables.Select(v => $"{v.Name}={v.Value}"));
 
         Assert.Equal("vacuum=9,raw=4,isValid=True", Read());
