@@ -54,7 +54,7 @@ public class SimVacMeterModule : PluginEntryBase
         // 触发 ServiceCollection 的 SelfReferenceServiceTypeAndImplementationTypeNotSupported。
         services.AddSingleton<VacGaugePartTypeProvider>();
         // 插件内部依赖用 IPartTypeProvider，桥接文档推荐 AddSingletonAlias 路径
-        PluginServiceAliasExtensions.AddSingletonAlias<IPartTypeProvider, VacGaugePartTypeProvider>(services);
+        services.AddSingletonAlias<IPartTypeProvider, VacGaugePartTypeProvider>();
     }
 }
 
