@@ -10,7 +10,7 @@ namespace Plugin.Component.SimVacMeter;
 
 /// <summary>
 /// 模拟量真空计插件。
-/// 真实现：把部件型号注册进线体语言，向变量系统投影 vacuum/raw/isValid。
+/// 把部件型号注册进线体语言，向变量系统投影 vacuum/raw/isValid。
 /// </summary>
 [AutoRegister]
 public class SimVacMeterModule : PluginEntryBase
